@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -67,7 +68,14 @@ namespace BikeManager.Installer.Tests
         [Fact]
         public void InstallCompilesTheTargetAssembly()
         {
-            Assert.Contains(Run().StatusLines, line => line.StartsWith("Compiling assembly BikeManager.Installer, "));
+            // The first run opens what all runs share, such as the display connection.
+            Run();
+            var openHandles = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+            var shown = Run();
+            Assert.Equal("Optimizing .NET assemblies...", shown.Caption);
+            Assert.Contains(shown.StatusLines, line => line.StartsWith("Compiling assembly BikeManager.Installer, "));
+            // ngen's process handle and output pipe are closed once the step is done.
+            Assert.True(Directory.GetFileSystemEntries("/proc/self/fd").Length <= openHandles);
         }
 
         [Fact]

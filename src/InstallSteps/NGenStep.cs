@@ -60,6 +60,7 @@ namespace BikeManager.Installer.InstallSteps
             process.BeginOutputReadLine();
             // Blocks only the worker thread, so the form keeps repainting.
             process.WaitForExit();
+            process.Dispose();
         }
 
         private void ProcessOnOutputDataReceived(object sender, DataReceivedEventArgs e)
@@ -112,6 +113,7 @@ namespace BikeManager.Installer.InstallSteps
             switch (m_Mode)
             {
                 case InstallationStep.InstallationMode.Install:
+                    CaptionText = Resources.OptimizingNetAssemblies;
                     break;
                 case InstallationStep.InstallationMode.Uninstall:
                     CaptionText = Resources.DeletingNetAssemblies;
