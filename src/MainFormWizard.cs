@@ -107,7 +107,7 @@ namespace BikeManager.Installer
 
 		#region Installation mode and target path
 
-		private InstallSteps.InstallationStep.InstallationMode InstallationMode
+		private InstallationStep.InstallationMode InstallationMode
 		{
 			get
 			{
@@ -115,19 +115,19 @@ namespace BikeManager.Installer
 				// means Install; any other value, including a mistyped flag, means Update.
 				if (m_CommandLineArguments.Length < 1)
 				{
-					return InstallSteps.InstallationStep.InstallationMode.Install;
+					return InstallationStep.InstallationMode.Install;
 				}
 
 				switch (m_CommandLineArguments[0])
 				{
 					case "--install":
-						return InstallSteps.InstallationStep.InstallationMode.Install;
+						return InstallationStep.InstallationMode.Install;
 
 					case "--uninstall":
-						return InstallSteps.InstallationStep.InstallationMode.Uninstall;
+						return InstallationStep.InstallationMode.Uninstall;
 
 					default:
-						return InstallSteps.InstallationStep.InstallationMode.Update;
+						return InstallationStep.InstallationMode.Update;
 				}
 			}
 		}
